@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class MeshTest : MonoBehaviour {
+
+	void Start () {
+		// Reading MeshFilter.mesh gives this object its own mesh instance rather than the shared
+		// one.
+		Mesh m = gameObject.transform.GetComponent<MeshFilter>().mesh;
+		
+		m.uv[0].x = 0.5f;
+		m.uv[0].y = 0.5f;
+		m.uv[1].x = 0.7f;
+		m.uv[1].y = 0.7f;
+	}
+
+
+	void Update () {
+	
+	}
+}
