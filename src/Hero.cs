@@ -202,7 +202,7 @@ public class Hero : MonoBehaviour
 
         // Speed data is scaled so that 80 maps to the default walk speed of 7, and flying keeps
         // the 6:7 ratio.
-        maxWalkSpeed = PlayerManager.Instance.GetPlayerSpeed(id, level) * 7/80;
+        maxWalkSpeed = PlayerManager.Instance.GetPlayerSpeed(id, level) * 7f/80;
         maxFlySpeed = maxWalkSpeed * 6/7;
         Util.d("speed " + maxWalkSpeed + "," + maxFlySpeed);
         speedRate = 1.0f;
