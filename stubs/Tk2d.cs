@@ -65,8 +65,6 @@ public class tk2dSpriteAnimator : MonoBehaviour {
 
 	public tk2dSpriteAnimationClip CurrentClip { get { return currentClip; } }
 
-	public bool Playing { get { return playing; } }
-
 	public tk2dSpriteAnimationClip GetClipByName(string name) {
 		return Library == null ? null : Library.GetClipByName(name);
 	}

@@ -40,6 +40,20 @@ public class RunTests : GameTest {
 	}
 
 	[Fact]
+	public void SoundAndVibrationFollowTheOptions() {
+		UseMap(0, 0, 0);
+		PlayerPrefs.SetString(GameConfig.PREF_OPTION, "{\"sound\":0,\"vibration\":1,\"lang\":0,\"last_player\":0}");
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.IO.TextWriter stderr = System.Console.Error;
+		System.Console.SetError(log);
+		Play();
+		WaitFor(() => scene.hero.IsDead());
+		System.Console.SetError(stderr);
+		Assert.Contains("Vibrate", log.ToString());
+		Assert.DoesNotContain("PlayOneShot", log.ToString());
+	}
+
+	[Fact]
 	public void AHeroUnderAHoleLivesAndShowsTheSafeEffect() {
 		UseMap(0, 100, 0);
 		Play();
