@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -77,10 +78,10 @@ public class MapManager {
 			for (int r = 1; r < rows; r++) {
 				MapData md = new MapData();
 				md.phase = int.Parse(data[0, r]);
-				md.downVelY = float.Parse(data[1, r]);
-				md.upStopDuration = float.Parse(data[2, r]);
-				md.upShakeDuration = float.Parse(data[3, r]);
-				md.downStopDuration = float.Parse(data[4, r]);
+				md.downVelY = float.Parse(data[1, r], CultureInfo.InvariantCulture);
+				md.upStopDuration = float.Parse(data[2, r], CultureInfo.InvariantCulture);
+				md.upShakeDuration = float.Parse(data[3, r], CultureInfo.InvariantCulture);
+				md.downStopDuration = float.Parse(data[4, r], CultureInfo.InvariantCulture);
 
 				md.holeHalfPercent = int.Parse(data[5, r]);
 				md.holeLeftPercent = int.Parse(data[6, r]);

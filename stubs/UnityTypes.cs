@@ -108,7 +108,13 @@ namespace UnityEngine {
 	}
 
 	public class Mesh : Object {
-		public Vector2[] uv = new Vector2[4];
+		private Vector2[] uvs = new Vector2[4];
+
+		/// <summary>As Unity's: a read gives a copy, so a change counts only when set back.</summary>
+		public Vector2[] uv {
+			get { return (Vector2[])uvs.Clone(); }
+			set { uvs = (Vector2[])value.Clone(); }
+		}
 	}
 
 	public class MeshFilter : Component {
@@ -118,7 +124,7 @@ namespace UnityEngine {
 		/// <summary>This object's own copy of the shared mesh, made on first read.</summary>
 		public Mesh mesh {
 			get {
-				if (own == null) { own = new Mesh { uv = (Vector2[])sharedMesh.uv.Clone() }; }
+				if (own == null) { own = new Mesh { uv = sharedMesh.uv }; }
 				return own;
 			}
 		}

@@ -169,4 +169,15 @@ public class RunTests : GameTest {
 		a.SetActive(false);
 		Assert.Same(a, pool.Create());
 	}
+
+	[Fact]
+	public void MeshTestSetsTheUvsOfItsObjectsOwnMesh() {
+		GameObject go = new GameObject("mesh");
+		MeshFilter filter = go.AddComponent<MeshFilter>();
+		go.AddComponent<MeshTest>();
+		Host.Frame();
+		UnityEngine.Object.Destroy(go);
+		Assert.Equal(new Vector2(0.7f, 0.7f), filter.mesh.uv[1]);
+		Assert.Equal(new Vector2(0, 0), filter.sharedMesh.uv[1]);
+	}
 }

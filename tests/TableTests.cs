@@ -26,6 +26,12 @@ public class TableTests : GameTest {
 		Assert.Equal(1, MapManager.Instance.GetData(2).gemData.type);
 		Assert.NotEqual(first.downVelY, last.downVelY);
 		Assert.Same(last, MapManager.Instance.GetData(99));
+
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		MapManager.Instance.Load();
+		CultureInfo.CurrentCulture = culture;
+		Assert.Equal(0.6f, MapManager.Instance.GetData(0).upShakeDuration);
 	}
 
 	[Fact]
