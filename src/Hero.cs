@@ -266,6 +266,7 @@ public class Hero : MonoBehaviour
 
     void SkillAnimationCompleted(tk2dSpriteAnimator a, tk2dSpriteAnimationClip c)
     {
+        playerAnimator.AnimationCompleted = null;
         isSkillClip = false;
 
         ShowSkillEffect(4);

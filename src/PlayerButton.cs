@@ -57,6 +57,7 @@ public class PlayerButton : MonoBehaviour {
 		gemAnim.gameObject.SetActive(false);
 		gemCountText.gameObject.SetActive(false);
 		gemEffectAnim.gameObject.SetActive(false);
+		platformSprite.gameObject.SetActive(true);
 		platformSprite.SetSprite("result_prop_01");
 		infoPrefab.SetActive(false);
 		newPrefab.SetActive(false);

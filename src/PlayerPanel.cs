@@ -53,7 +53,7 @@ public class PlayerPanel : MonoBehaviour {
 			gameObject.transform.DOMove(new Vector3(-GameController.SCREEN_WIDTH / GameController.CAMERA_SCALE, 0, 0), 0.5f).OnComplete(_Moved);
 			leftArrow.SetActive(false);
 			rightArrow.SetActive(false);
-			// Touch and both arrows stay off during the 0.5 s slide; _Moved restores them.
+			// Touch and both arrows stay off during the 0.5 s slide; _Moved shows the other page's arrow.
 			GameController.Instance.touchAllowed = false;
 		} else if (page == 0) {
 			gameObject.transform.DOMove(new Vector3(0, 0, 0), 0.5f).OnComplete(_Moved);
@@ -64,8 +64,8 @@ public class PlayerPanel : MonoBehaviour {
 	}
 
 	private void _Moved() {
-		leftArrow.SetActive(true);
-		rightArrow.SetActive(true);
+		leftArrow.SetActive(page == 1);
+		rightArrow.SetActive(page == 0);
 		GameController.Instance.touchAllowed = true;
 	}
 
