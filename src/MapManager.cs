@@ -47,7 +47,7 @@ public class MapManager {
 	public void Load() {
 		Util.d("MapManager.Load");
 
-		TextAsset gemAsset = Resources.Load("gem") as TextAsset;
+		TextAsset gemAsset = Resources.Load(GameConfig.GEM_PATH) as TextAsset;
 		try {
 			string[,] data = CsvParser.SplitCsvGrid(Util.dc(gemAsset.text));
 			// Row 0 is the header and is skipped. With GetUpperBound(1) of 10, rows is 9, so rows
@@ -70,7 +70,7 @@ public class MapManager {
 			return;
 		}
 
-		TextAsset asset = Resources.Load("map") as TextAsset;
+		TextAsset asset = Resources.Load(GameConfig.MAP_PATH) as TextAsset;
 		try {
 			string[,] data = CsvParser.SplitCsvGrid(Util.dc(asset.text));
 			int rows = data.GetUpperBound(1) - 1;

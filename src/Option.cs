@@ -25,7 +25,7 @@ public class Option {
 	public void Save() {
 		if (root != null) {
 			Util.d("Option SAVE: " + root.ToString());
-			PlayerPrefs.SetString("OPTION", root.ToString());
+			PlayerPrefs.SetString(GameConfig.PREF_OPTION, root.ToString());
 		}
 	}
 
@@ -43,7 +43,7 @@ public class Option {
 	}
 
 	public void Load() {
-		string optionData = PlayerPrefs.GetString("OPTION");
+		string optionData = PlayerPrefs.GetString(GameConfig.PREF_OPTION);
 		Util.d("Option LOAD: " + optionData);
 		// First run: defaults are sound on, vibration off, language 1 for a Korean system and 0
 		// otherwise, and last player 0. They are stored only once Save is called.

@@ -36,7 +36,7 @@ public class PlayerManager {
 
 	public void Load() {
 		Util.d("PlayerManager.Load");
-		TextAsset asset = Resources.Load("char") as TextAsset;
+		TextAsset asset = Resources.Load(GameConfig.CHAR_JSON_PATH) as TextAsset;
 		JSONNode root = null;
 		try {
 			// A missing asset or unparsable text ends in ExitOnError, and so does a null parse
