@@ -13,9 +13,9 @@ public class PlayerData {
 	private int id;
 	private int skillId;
 	private bool isEnabled;
-	private int[] levelupGems = new int[5];
-	private int[] coolTimes = new int[5];
-	private int[] skillValues = new int[5];
+	private int[] levelupGems = new int[GameConfig.MAX_LEVEL];
+	private int[] coolTimes = new int[GameConfig.MAX_LEVEL];
+	private int[] skillValues = new int[GameConfig.MAX_LEVEL];
 
 	public int animId;
 	public int gemId;
@@ -65,7 +65,7 @@ public class PlayerData {
 	/// </summary>
 	public void Parse(JSONNode node) {
 		id = node["id"].AsInt;
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < GameConfig.MAX_LEVEL; i++)
 		{
 			levelupGems[i] = node["levelup_gem"][i].AsInt;
 			coolTimes[i] = node["cooltime"][i].AsInt;

@@ -7,8 +7,8 @@ public class PlayerManager {
 	/// <summary>
 	/// Fixed at 8 slots. If the file lists fewer characters, the rest stay null.
 	/// </summary>
-	private PlayerData[] data = new PlayerData[8];
-	public int[] gemIDs = new int[8];
+	private PlayerData[] data = new PlayerData[GameConfig.CHAR_COUNT];
+	public int[] gemIDs = new int[GameConfig.CHAR_COUNT];
 
 	private static PlayerManager _Instance = null;
 	/// <summary>
@@ -52,7 +52,7 @@ public class PlayerManager {
 		}
 
 		JSONNode charsNode = root["chars"];
-		for (int i = 0; i < 8; i++) {
+		for (int i = 0; i < GameConfig.CHAR_COUNT; i++) {
 			if (i >= charsNode.Count) {
 				break;
 			}

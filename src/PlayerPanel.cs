@@ -81,7 +81,7 @@ public class PlayerPanel : MonoBehaviour {
 		if (isLoaded) { return; }
 		float gap = 1.4f;
 		float xpos = gap * -7.0f / 2.0f;
-		for (int i = 0; i < 8; i++) {
+		for (int i = 0; i < GameConfig.CHAR_COUNT; i++) {
 			GameObject pb = Instantiate(playerButtonPrefab) as GameObject;
 			pb.transform.parent = gameObject.transform;
 			pb.transform.position = new Vector3(xpos + gap * i, 1, 0);
