@@ -5,7 +5,7 @@ public class PlayerData {
 	public const int SKILL_SHIELD = 2;
 	public const int SKILL_HINT = 3;
 	public const int SKILL_SPEED = 4;
-	public const int SKILL_3D = 5;
+	public const int SKILL_TELEPORT = 5;
 	public const int SKILL_REBIRTH = 6;
 	public const int SKILL_GEM = 7;
 	public const int SKILL_FLY = 8;
@@ -43,7 +43,7 @@ public class PlayerData {
 		case SKILL_SPEED:
 			spriteName = "ui_skill_speed";
 			break;
-		case SKILL_3D:
+		case SKILL_TELEPORT:
 			spriteName = "ui_skill_acrobatic";
 			break;
 		case SKILL_REBIRTH:
