@@ -157,7 +157,7 @@ public class Hero : MonoBehaviour
     void LoadPlayer(bool isLoad){
         int skillID = data.GetSkillID();
         switch(skillID){
-            case 1:
+            case PlayerData.SKILL_STOP:
                 if (isLoad)
                 {
                     skillBGPrefab = Resources.Load("skill0BG") as GameObject;
@@ -269,7 +269,7 @@ public class Hero : MonoBehaviour
         playerAnimator.AnimationCompleted = null;
         isSkillClip = false;
 
-        ShowSkillEffect(4);
+        ShowSkillEffect(PlayerData.SKILL_SPEED);
     }
 
     void DustAnimationCompleted(tk2dSpriteAnimator a, tk2dSpriteAnimationClip c)
@@ -313,7 +313,7 @@ public class Hero : MonoBehaviour
         if (rigidbody2D.velocity.x == 0 && rigidbody2D.velocity.y == 0 && h == 0)
         {
             // The sit pose shows when a rock presses the head, except under skills 4 and 2.
-            if(isHeadHit && activeSkillID != 4 && activeSkillID != 2)
+            if(isHeadHit && activeSkillID != PlayerData.SKILL_SPEED && activeSkillID != PlayerData.SKILL_SHIELD)
                 PlayClip(sitClip);
             else
                 PlayClip(stayClip);
@@ -324,7 +324,7 @@ public class Hero : MonoBehaviour
                 PlayClip(moveClip);
             else
             {
-                if(activeSkillID == 8)
+                if(activeSkillID == PlayerData.SKILL_FLY)
                     PlayClip(moveClip);
                 else
                     PlayClip(jumpClip);
@@ -435,7 +435,7 @@ public class Hero : MonoBehaviour
 
         // Skill 8 flies along a precomputed direction; left does not reverse it, it only stops,
         // since the direction points at the next rock to the right.
-        if (activeSkillID == 8)
+        if (activeSkillID == PlayerData.SKILL_FLY)
         {
 
             
@@ -475,7 +475,7 @@ public class Hero : MonoBehaviour
         }
         else
         {
-            if (activeSkillID == 5)
+            if (activeSkillID == PlayerData.SKILL_TELEPORT)
             {
                 
                 
@@ -532,7 +532,7 @@ public class Hero : MonoBehaviour
                         // With skill 2 active, a crushing or head-touching rock is demolished
                         // instead of killing the hero; only the crush case also stops the up-rock
                         // slide.
-                        if (activeSkillID == 2)
+                        if (activeSkillID == PlayerData.SKILL_SHIELD)
                         {                    
                             Rock rock = hitDead.collider.gameObject.GetComponent<Rock>();
                             if (rock)
@@ -548,7 +548,7 @@ public class Hero : MonoBehaviour
                         {
                             // Skill 6 turns a crush into the zombie state once, which revives
                             // later; every other skill dies outright.
-                            if (activeSkillID == 6)
+                            if (activeSkillID == PlayerData.SKILL_REBIRTH)
                             {
                                 SetZombie();
                             }
@@ -564,7 +564,7 @@ public class Hero : MonoBehaviour
                 {
                     if (isGrounded)
                     {
-                        if (activeSkillID == 2)
+                        if (activeSkillID == PlayerData.SKILL_SHIELD)
                         {
                             
                             Rock rock = hitHead.collider.gameObject.GetComponent<Rock>();
@@ -738,7 +738,7 @@ public class Hero : MonoBehaviour
         skillEffectAnimator.gameObject.SetActive(false);
         renderer.enabled = true;
 
-        GameController.Instance.EndSkill(5);
+        GameController.Instance.EndSkill(PlayerData.SKILL_TELEPORT);
     }
 
     public bool IsDead()
@@ -800,7 +800,7 @@ public class Hero : MonoBehaviour
 
         Util.d("ZOMBIE REBIRTH");
 
-        GameController.Instance.EndSkill(6);
+        GameController.Instance.EndSkill(PlayerData.SKILL_REBIRTH);
     }
 
     /// <summary>
@@ -870,7 +870,7 @@ public class Hero : MonoBehaviour
             skillEffectObject.transform.localPosition = new Vector3(0, 0.4f, 0);
 
         }
-        else if (skillID == 7)
+        else if (skillID == PlayerData.SKILL_GEM)
         {
             skillEffectAnimator.Library = playerAnimator.Library;
             skillEffectAnimator.Play("skillClip");
@@ -878,14 +878,14 @@ public class Hero : MonoBehaviour
             skillEffectObject.transform.localPosition = new Vector3(0, 1.2f, 0);
 
         }
-        else if(skillID == 6)
+        else if(skillID == PlayerData.SKILL_REBIRTH)
         {
             skillEffectAnimator.Library = playerAnimator.Library;
             skillEffectAnimator.Play("skillFxClip");
             skillEffectObject.transform.localPosition = new Vector3(0, 1.1f, 0);
             skillEffectAnimator.AnimationCompleted = null;
         }
-        else if(skillID == 4)
+        else if(skillID == PlayerData.SKILL_SPEED)
         {
             skillEffectAnimator.Library = playerAnimator.Library;
             skillEffectAnimator.Play("skillFxClip");
@@ -915,11 +915,11 @@ public class Hero : MonoBehaviour
             case -1:
                 break;
 
-            case 6:
+            case PlayerData.SKILL_REBIRTH:
                 ShowSkillEffect(skillID);
                 break;
             
-            case 3:
+            case PlayerData.SKILL_HINT:
                 ShowSkillEffect(-1);
 
             
@@ -929,18 +929,18 @@ public class Hero : MonoBehaviour
 
                 break;
             
-            case 1:
+            case PlayerData.SKILL_STOP:
                 // Requires the background created when a skill-1 character was loaded.
                 skillBG.gameObject.SetActive(true);
                 Map.Instance.Blink();
                 break;
             
-            case 4:
+            case PlayerData.SKILL_SPEED:
                 isSkillClip = true;
                 Invoke("SetSpeedUp", 0.3f);
                 break;
             
-            case 8:
+            case PlayerData.SKILL_FLY:
                 ShowSkillEffect(-1);
 
             
@@ -953,11 +953,11 @@ public class Hero : MonoBehaviour
 
                 break;
 
-            case 5:
+            case PlayerData.SKILL_TELEPORT:
                 Teleport();
                 break;
 
-            case 2:
+            case PlayerData.SKILL_SHIELD:
                 ShowSkillEffect(-1);
 
             
@@ -968,7 +968,7 @@ public class Hero : MonoBehaviour
                 
                 break;
 
-            case 7:
+            case PlayerData.SKILL_GEM:
                 Util.d("skill " + skillID);
                 ShowSkillEffect(skillID);
                 break;
@@ -982,24 +982,24 @@ public class Hero : MonoBehaviour
             case -1:
                 break;
 
-            case 3:
+            case PlayerData.SKILL_HINT:
                 jumpClip = playerAnimator.GetClipByName("jumpClip");
                 stayClip = playerAnimator.GetClipByName("stayClip");
                 moveClip = playerAnimator.GetClipByName("moveClip");
                 break;
 
-            case 1:
+            case PlayerData.SKILL_STOP:
                 skillBG.gameObject.SetActive(false);
                 break;
 
-            case 4:
+            case PlayerData.SKILL_SPEED:
                 jumpClip = playerAnimator.GetClipByName("jumpClip");
                 stayClip = playerAnimator.GetClipByName("stayClip");
                 moveClip = playerAnimator.GetClipByName("moveClip");
                 SetSpeedRate(1.0f);
                 break;
 
-            case 8:
+            case PlayerData.SKILL_FLY:
                 stayClip = playerAnimator.GetClipByName("stayClip");
                 moveClip = playerAnimator.GetClipByName("moveClip");
                 rigidbody2D.gravityScale = GRAVITY_SCALE;
@@ -1007,7 +1007,7 @@ public class Hero : MonoBehaviour
 
                 break;
 
-            case 5:
+            case PlayerData.SKILL_TELEPORT:
                 // Ending mid-glide snaps to the target so the hero is not left in the air.
                 if(isTeleportMoving)
                     transform.position = flyTargetVector;
@@ -1015,7 +1015,7 @@ public class Hero : MonoBehaviour
                 renderer.enabled = true;
                 break;
 
-            case 2:
+            case PlayerData.SKILL_SHIELD:
 
             
                 jumpClip = playerAnimator.GetClipByName("jumpClip");
