@@ -429,8 +429,6 @@ public class Hero : MonoBehaviour
 
         float fv = 0;
 
-        float m = 0;
-
         IngameUI.Instance.CheckMoveControl();
 
         // Skill 8 flies along a precomputed direction; left does not reverse it, it only stops,
@@ -519,7 +517,7 @@ public class Hero : MonoBehaviour
                 // the hero is being squashed, not merely touching its head.
                 RaycastHit2D hitDead = Physics2D.Linecast(transform.position + groundCenter, transform.position + deadCheck, 1 << Map.Instance.upRockLayer);
 
-                isHeadHit = (bool)hitHead;
+                isHeadHit = hitHead;
 
                 bool isOut = IsOut();
 

@@ -65,7 +65,6 @@ public class PlayerButton : MonoBehaviour {
 
 	public void SetData(int id) {
 		charData = PlayerManager.Instance.GetDataByID(id);
-		UnityEngine.Bounds sBounds = playerSprite.CurrentSprite.GetBounds();
 
 		// A level below 1 means the character is locked.
 		bool isLocked = User.Instance.GetPlayerLevel(id) < 1;

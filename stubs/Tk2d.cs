@@ -8,11 +8,6 @@ using UnityEngine;
 
 public class tk2dSpriteDefinition {
 	public string name;
-
-	/// <summary>A blank placeholder: a unit box around the pivot.</summary>
-	public Bounds GetBounds() {
-		return new Bounds(new Vector3(0, 0, 0), new Vector3(1, 1, 0));
-	}
 }
 
 public class tk2dSprite : MonoBehaviour {

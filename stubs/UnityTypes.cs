@@ -41,16 +41,6 @@ namespace UnityEngine {
 		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z); }
 	}
 
-	public struct Bounds {
-		public Vector3 center;
-		public Vector3 size;
-
-		public Bounds(Vector3 center, Vector3 size) {
-			this.center = center;
-			this.size = size;
-		}
-	}
-
 	public static class Mathf {
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 	}
