@@ -133,8 +133,8 @@ public class Hero : MonoBehaviour
         playerSprite = this.GetComponent<tk2dSprite>();
         playerAnimator = this.GetComponent<tk2dSpriteAnimator>();
         playerSprite.scale = new Vector3(1, 1, 1);
-        string animClipName = System.String.Format("char{0}Animation", data.animId);
-        playerAnimator.Library = Resources.Load(animClipName, typeof(tk2dSpriteAnimation)) as tk2dSpriteAnimation;
+        string animName = System.String.Format("char{0}Animation", data.animId);
+        playerAnimator.Library = Resources.Load(animName, typeof(tk2dSpriteAnimation)) as tk2dSpriteAnimation;
         playerAnimator.AnimationCompleted = null;
 
         this.gameObject.SetActive(true);
