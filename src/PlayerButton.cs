@@ -13,7 +13,6 @@ public class PlayerButton : MonoBehaviour {
 	public GameObject gemEffectPrefab;
 
 	private PlayerData charData;
-	private tk2dSprite playerSprite;
 	private tk2dSprite platformSprite;
 	private tk2dSprite lockedPlayer;
 	private tk2dSpriteAnimator gemAnim;
@@ -27,7 +26,6 @@ public class PlayerButton : MonoBehaviour {
 	/// calls throw.
 	/// </summary>
 	void Awake() {
-		playerSprite = playerPrefab.GetComponent<tk2dSprite>();
 		anim = playerPrefab.GetComponent<tk2dSpriteAnimator>();
 		platformSprite = platformPrefab.GetComponent<tk2dSprite>();
 		gemAnim = gemPrefab.GetComponent<tk2dSpriteAnimator>();
